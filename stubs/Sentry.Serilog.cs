@@ -1,5 +1,5 @@
 // Замена пакета Sentry.Serilog (его нет в NuGet здесь): приёмник Serilog, передающий события в Sentry SDK.
-using Sentry;
+using Sentry.Serilog;
 using Serilog.Configuration;
 using Serilog.Core;
 using Serilog.Events;
@@ -55,11 +55,11 @@ namespace Serilog
     {
         public static LoggerConfiguration Sentry(
             this LoggerSinkConfiguration loggerConfiguration,
-            Action<global::Sentry.Serilog.SentrySerilogOptions> configure)
+            Action<SentrySerilogOptions> configure)
         {
-            var options = new global::Sentry.Serilog.SentrySerilogOptions();
+            var options = new SentrySerilogOptions();
             configure(options);
-            return loggerConfiguration.Sink(new global::Sentry.Serilog.SentrySink(options));
+            return loggerConfiguration.Sink(new SentrySink(options));
         }
     }
 }
